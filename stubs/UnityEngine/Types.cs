@@ -164,8 +164,9 @@ namespace UnityEngine
                 Vector2 p = o.transform.position;
                 float t = Math.Clamp((p.x - origin.x) * d.x + (p.y - origin.y) * d.y, 0, distance);
                 float away = Vector2.Distance(new Vector2(origin.x + d.x * t, origin.y + d.y * t), p);
-                if(away <= 0.5f && Vector2.Distance(origin, p) < nearest) {
-                    nearest = Vector2.Distance(origin, p);
+                float from = Vector2.Distance(origin, p);
+                if(away <= 0.5f && from < nearest) {
+                    nearest = from;
                     hit.collider = c;
                 }
             }
