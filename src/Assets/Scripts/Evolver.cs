@@ -285,7 +285,7 @@ public class Evolver : MonoBehaviour
         return (produceIntervalTime);
     }
 
-    public float GetProduceExtrChance() {
+    public float GetProduceExtraChance() {
         return(produceExtraChance);
     }
 
