@@ -53,46 +53,46 @@ public class GameStatus : MonoBehaviour
             return(genSpriteIndex[gen]);
         }
 
-        float[] deci = new float[3];
-        string[] strings = {"Strength", "Speed", "Luck"};
+        float[] statValues = new float[3];
+        string[] statNames = {"Strength", "Speed", "Luck"};
         for(int i = 0; i < 3; i++) {
-            deci[i] = generationStats[gen].stat[i];
+            statValues[i] = generationStats[gen].stat[i];
         }
         for(int i = 0; i < 2; i++) {
             for(int j = 0; j < 2 - i; j++) {
-                if(deci[j] > deci[j+1]) {
-                    float old = deci[j];
-                    string ost = strings[j];
-                    deci[j] = deci[j+1];
-                    strings[j] = strings[j+1];
-                    deci[j+1] = old;
-                    strings[j+1] = ost;
+                if(statValues[j] > statValues[j+1]) {
+                    float oldValue = statValues[j];
+                    string oldName = statNames[j];
+                    statValues[j] = statValues[j+1];
+                    statNames[j] = statNames[j+1];
+                    statValues[j+1] = oldValue;
+                    statNames[j+1] = oldName;
                 }
             }
         }
 
-        if(deci[2] > deci[1] * 2) {
-            if(strings[2] == "Strength") {
+        if(statValues[2] > statValues[1] * 2) {
+            if(statNames[2] == "Strength") {
                 returnIndex = 1;
                 Debug.Log("Updating to index 1 in generation " + gen);
             }
-            if(strings[2] == "Speed") {
+            if(statNames[2] == "Speed") {
                 returnIndex = 3;
             }
-            if(strings[2] == "Luck") {
+            if(statNames[2] == "Luck") {
                 returnIndex = 5;
             }
-        } else if(deci[2] <= deci[1] * 2 && deci[1] > deci[0]) {
-            if(strings[2] == "Strength" && strings[1] == "Speed" || strings[1] == "Strength" && strings[2] == "Speed") {
+        } else if(statValues[2] <= statValues[1] * 2 && statValues[1] > statValues[0]) {
+            if(statNames[2] == "Strength" && statNames[1] == "Speed" || statNames[1] == "Strength" && statNames[2] == "Speed") {
                 returnIndex = 2;
             }
-            if(strings[2] == "Speed" && strings[1] == "Luck" || strings[1] == "Speed" && strings[2] == "Luck") {
+            if(statNames[2] == "Speed" && statNames[1] == "Luck" || statNames[1] == "Speed" && statNames[2] == "Luck") {
                 returnIndex = 4;
             }
-            if(strings[2] == "Luck" && strings[1] == "Strength" || strings[1] == "Luck" && strings[2] == "Strength") {
+            if(statNames[2] == "Luck" && statNames[1] == "Strength" || statNames[1] == "Luck" && statNames[2] == "Strength") {
                 returnIndex = 6;
             }
-        } else if(deci[2] <= deci[1] * 2 && deci[1] == deci[0]) {
+        } else if(statValues[2] <= statValues[1] * 2 && statValues[1] == statValues[0]) {
             returnIndex = 0;
         }
         genSpriteIndex[gen] = returnIndex;
