@@ -15,8 +15,8 @@ public class CurrencyDrop : MonoBehaviour
         Vector2 targetPos = new Vector2(transform.position.x + Random.Range(-0.5f, 0.5f), transform.position.y + Random.Range(0, -1f));
         animator.Play("CurrencyDrop", 0, 0.25f);
         while(new Vector2(transform.position.x, transform.position.y) != targetPos) {
-            float l = Vector2.Distance(transform.position, targetPos) + 2;
-            transform.position = Vector2.MoveTowards(transform.position, targetPos, l * Time.deltaTime);
+            float speed = Vector2.Distance(transform.position, targetPos) + 2;
+            transform.position = Vector2.MoveTowards(transform.position, targetPos, speed * Time.deltaTime);
             yield return new WaitForEndOfFrame();
         }
         yield return new WaitForSeconds(1f);

@@ -95,13 +95,13 @@ public class Evolver : MonoBehaviour
     IEnumerator Move() {
         while(true) {
             targetPos = new Vector2(Random.Range(xSpawnMin + page * 6, xSpawnMax + page * 6), Random.Range(ySpawnMin, ySpawnMax));
-            float l = 10f;
+            float speed = 10f;
             if(Random.Range(0,100) <= 50) {
             animator.Play("BeingMove", 0, 0.25f);
                 while(new Vector2(transform.position.x, transform.position.y) != targetPos) {
                     if(!dragging) {
-                        l = Vector2.Distance(transform.position, targetPos) + 2;
-                        transform.position = Vector2.MoveTowards(transform.position, targetPos, Time.deltaTime * l);
+                        speed = Vector2.Distance(transform.position, targetPos) + 2;
+                        transform.position = Vector2.MoveTowards(transform.position, targetPos, Time.deltaTime * speed);
                         transform.position = new Vector3(transform.position.x, transform.position.y, (transform.position.y - 5)/10);
                     }
                     yield return new WaitForEndOfFrame();
@@ -114,8 +114,8 @@ public class Evolver : MonoBehaviour
     IEnumerator MoveAway() {
         targetPos = new Vector2(Random.Range(xSpawnMin + page * 6, xSpawnMax + page * 6), Random.Range(ySpawnMin, ySpawnMax));
         while(new Vector2(transform.position.x, transform.position.y) != targetPos) {
-            float l = Vector2.Distance(transform.position, targetPos) + 2;
-            transform.position = Vector2.MoveTowards(transform.position, targetPos, l * Time.deltaTime);
+            float speed = Vector2.Distance(transform.position, targetPos) + 2;
+            transform.position = Vector2.MoveTowards(transform.position, targetPos, speed * Time.deltaTime);
             yield return new WaitForEndOfFrame();
         }
         StartCoroutine(Move());
